@@ -54,8 +54,8 @@ namespace DunjaxXNA.Screens
 			this.DunjaxGame = GameFactory.CreateGame();
 			// The map view must follow the game's map when a new level replaces it.
 			this.DunjaxGame.NextLevelReady += NextLevelReady;
-			// Subscribed only on the first map's player; after NextLevelReady the new map's player
-			// is not hooked up here.
+			// Subscribed on the first map's player here, and on each new map's player in
+			// NextLevelReady.
 			this.DunjaxGame.Map.Player.ReachedFinalRoomTrigger += ReachedFinalRoomTrigger;
 
             this.mapView = MapFactory.CreateMapView();
@@ -229,6 +229,7 @@ namespace DunjaxXNA.Screens
 		private void NextLevelReady(object sender, EventArgs args)
 		{
 			this.mapView.Map = this.DunjaxGame.Map;
+			this.DunjaxGame.Map.Player.ReachedFinalRoomTrigger += ReachedFinalRoomTrigger;
 		}
 
 		/// <summary>

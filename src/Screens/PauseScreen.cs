@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using Dunjax.Attributes;
 using Dunjax.Entities.Beings.Player;
 using Dunjax.Entities.Beings.Player.Concrete.Ammo;
-using Dunjax.Gui;
 using Dunjax.Images;
 using Dunjax.Map;
 using Microsoft.Xna.Framework;
