@@ -63,12 +63,12 @@ namespace DunjaxXNA.Tests
 			using var play = new Play();
 			var walker = (Entity) Player(play);
 			Play.Run("xdotool", "keydown Right");
-			play.Frames(2);
-			var (x0, frame0) = play.Do(() => (walker.X, play.Frame));
+			play.Frames(4);
+			var (x0, turn0) = play.Do(() => (walker.X, play.Updates));
 			play.Frames(10);
-			var (x1, frame1) = play.Do(() => (walker.X, play.Frame));
+			var (x1, turn1) = play.Do(() => (walker.X, play.Updates));
 			Play.Run("xdotool", "keyup Right");
-			Assert.Equal(2 * (frame1 - frame0), x1 - x0);
+			Assert.Equal(2 * (turn1 - turn0), x1 - x0);
 
 			play.Keys("x");
 			Assert.Equal(19, Ammo(play));

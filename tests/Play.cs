@@ -11,6 +11,7 @@ using DunjaxXNA;
 using DunjaxXNA.Screens;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Media;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -26,13 +27,13 @@ namespace DunjaxXNA.Tests
 		private static readonly BlockingCollection<Action> gameThread = StartGameThread();
 		private readonly ConcurrentQueue<Action> actions = new ConcurrentQueue<Action>();
 		private readonly ManualResetEventSlim ended = new ManualResetEventSlim();
-		private volatile int frame;
+		private volatile int updates, frame;
 		private volatile Color[] pixels;
 		private Exception failure;
 		private IntPtr joystick;
 
 		public XnaGame Game { get; private set; }
-		public int Frame { get { return this.frame; } }
+		public int Updates { get { return this.updates; } }
 		public ActionScreen Action { get { return this.Game.Components.OfType<ActionScreen>().Single(); } }
 		public PauseScreen Pause { get { return this.Game.Components.OfType<PauseScreen>().Single(); } }
 
@@ -158,7 +159,8 @@ namespace DunjaxXNA.Tests
 				this.Do(() => { SDL_JoystickClose(this.joystick); return SDL_JoystickDetachVirtual(0); });
 				this.Frames(2);
 			}
-			this.actions.Enqueue(() => this.Game.Exit());
+			// the song's stream is stopped while its sound device is open
+			this.actions.Enqueue(() => { MediaPlayer.Stop(); this.Game.Exit(); });
 			this.ended.Wait(TimeSpan.FromSeconds(60));
 		}
 
@@ -176,11 +178,13 @@ namespace DunjaxXNA.Tests
 			public override void Update(GameTime gameTime)
 			{
 				while (this.play.actions.TryDequeue(out Action action)) action();
-				this.play.frame++;
+				this.play.updates++;
 			}
 
+			/// <summary>Counts the frames, each drawn after the input is read.</summary>
 			public override void Draw(GameTime gameTime)
 			{
+				this.play.frame++;
 				if (this.play.pixels != null) return;
 				var data = new Color[800 * 600];
 				this.GraphicsDevice.GetBackBufferData(data);
