@@ -120,15 +120,19 @@ namespace Dunjax.Entities.Beings.Player.Concrete
 		/// </summary>
 		public void Act(IUserInput input)
 		{
-			if (input.IsSignaled(Command.MoveLeft)) this.X -= 2;
-			if (input.IsSignaled(Command.MoveRight)) this.X += 2;
-			if (input.IsSignaled(Command.MoveUp)) this.Y -= 2;
-			if (input.IsSignaled(Command.MoveDown)) this.Y += 2;
+			this.X += (input.IsSignaled(Command.MoveRight) ? 2 : 0) - (input.IsSignaled(Command.MoveLeft) ? 2 : 0);
+			this.Y += (input.IsSignaled(Command.MoveDown) ? 2 : 0) - (input.IsSignaled(Command.MoveUp) ? 2 : 0);
 
 			// fire and switch guns once a press
 			bool fire = input.IsSignaled(Command.Fire), switchGun = input.IsSignaled(Command.SwitchGun);
-			if (fire && !this.fireWasSignaled && this.AmmoInUse.Amount > 0) this.AmmoInUse.Amount--;
-			if (switchGun && !this.switchGunWasSignaled) this.AmmoInUse = this.AmmoInUse == this.pulse ? this.grapeshot : this.pulse;
+			if (fire && !this.fireWasSignaled && this.AmmoInUse.Amount > 0)
+			{
+				this.AmmoInUse.Amount--;
+			}
+			if (switchGun && !this.switchGunWasSignaled)
+			{
+				this.AmmoInUse = this.AmmoInUse == this.pulse ? this.grapeshot : this.pulse;
+			}
 			this.fireWasSignaled = fire;
 			this.switchGunWasSignaled = switchGun;
 
@@ -148,7 +152,10 @@ namespace Dunjax.Entities.Beings.Player.Concrete
 		/// </summary>
 		public void OnReachedFinalRoomTrigger()
 		{
-			if (this.ReachedFinalRoomTrigger != null) this.ReachedFinalRoomTrigger(this, EventArgs.Empty);
+			if (this.ReachedFinalRoomTrigger != null)
+			{
+				this.ReachedFinalRoomTrigger(this, EventArgs.Empty);
+			}
 		}
 	}
 }

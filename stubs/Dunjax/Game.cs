@@ -80,7 +80,10 @@ namespace Dunjax.Game.Concrete
 			// act on what the player has reached
 			foreach (Entity entity in this.map.Entities.ToArray())
 			{
-				if (entity == player || !player.Overlaps(entity)) continue;
+				if (entity == player || !player.Overlaps(entity))
+				{
+					continue;
+				}
 				switch (entity.Name)
 				{
 					case "key":
@@ -91,7 +94,10 @@ namespace Dunjax.Game.Concrete
 						// the second level holds the player and the final room's trigger
 						this.map = new EntityMap(new Player(0, 0),
 							new Entity("final room trigger", ImageFactory.CreateImage("entities/finalRoomTrigger"), 150, 0));
-						if (this.NextLevelReady != null) this.NextLevelReady(this, EventArgs.Empty);
+						if (this.NextLevelReady != null)
+						{
+							this.NextLevelReady(this, EventArgs.Empty);
+						}
 						return;
 					case "final room trigger":
 						player.OnReachedFinalRoomTrigger();
