@@ -110,12 +110,9 @@ namespace DunjaxXNA.Tests
 			this.Frames(4);
 		}
 
-		public static string Run(string program, string arguments)
+		public static void Run(string program, string arguments)
 		{
-			var process = Process.Start(new ProcessStartInfo(program, arguments) { RedirectStandardOutput = true });
-			string output = process.StandardOutput.ReadToEnd();
-			process.WaitForExit();
-			return output;
+			Process.Start(program, arguments).WaitForExit();
 		}
 
 		/// <summary>Presses a numbered button of a virtual joystick, SDL's stand-in for a gamepad.</summary>
