@@ -136,9 +136,10 @@ namespace Dunjax.Entities.Beings.Player.Concrete
 			this.fireWasSignaled = fire;
 			this.switchGunWasSignaled = switchGun;
 
-			if (input.IsSignaled(Command.Jump) || input.IsSignaled(Command.Swing))
+			IImage pose = input.IsSignaled(Command.Jump) ? this.jumpImage : input.IsSignaled(Command.Swing) ? this.swingImage : null;
+			if (pose != null)
 			{
-				this.Image = input.IsSignaled(Command.Jump) ? this.jumpImage : this.swingImage;
+				this.Image = pose;
 				this.poseTurnsLeft = poseTurns;
 			}
 			else if (this.poseTurnsLeft > 0 && --this.poseTurnsLeft == 0)
