@@ -48,7 +48,7 @@ namespace Nuclex.Input
 		/// </summary>
 		public bool IsButtonDown(int button)
 		{
-			return this.state.Buttons != null && button < this.state.Buttons.Length && this.state.Buttons[button] == ButtonState.Pressed;
+			return button < this.state.Buttons.Length && this.state.Buttons[button] == ButtonState.Pressed;
 		}
 	}
 }
