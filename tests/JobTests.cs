@@ -214,6 +214,9 @@ namespace DunjaxXNA.Tests
 			{
 				File.Delete("settings.xml");
 				Assert.Contains("Could not load settings file.", Start());
+				// a truncated file is reported the same way, and the game starts
+				File.WriteAllText("settings.xml", "<Settings><JumpKey>Z</Ju");
+				Assert.Contains("Could not load settings file.", Start());
 				File.WriteAllText("settings.xml", "<Settings><JumpKey>Z</JumpKey><FireKey>Z</FireKey><SwingKey>Z</SwingKey><SwitchGunsKey>Z</SwitchGunsKey>"
 					+ "<JumpButton>4</JumpButton><FireButton>5</FireButton><SwingButton>6</SwingButton><SwitchGunsButton>7</SwitchGunsButton></Settings>");
 				// changing the keys saves them with the buttons that the game holds

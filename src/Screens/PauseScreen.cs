@@ -75,13 +75,13 @@ namespace DunjaxXNA.Screens
 		[Constructor]
 		static PauseScreen()
 		{
-			// A missing settings file raises an IOException and leaves the defaults in place;
-			// malformed XML throws InvalidOperationException, which this catch does not cover.
+			// A missing settings file raises an IOException and malformed XML an
+			// InvalidOperationException; either leaves the defaults in place.
 			try
 			{
 				LoadSettings();
 			}
-			catch (IOException)
+			catch (Exception e) when (e is IOException || e is InvalidOperationException)
 			{
 				Console.WriteLine("Could not load settings file.");
 			}
@@ -376,7 +376,7 @@ namespace DunjaxXNA.Screens
         private static void LoadSettings()
         {
             // Throws IOException when the file is missing, which the static constructor catches.
-            FileStream fs = File.OpenRead(settingsFilename);
+            using FileStream fs = File.OpenRead(settingsFilename);
 
             var serializer = new XmlSerializer(typeof(Settings));
             var settings = (Settings) serializer.Deserialize(fs);
