@@ -45,7 +45,7 @@ namespace DunjaxXNA
 		}
 
 		/// <summary>
-		/// See <see cref="IGamePad.IsSignaled"/>
+		/// See <see cref="Dunjax.IGamePad.IsSignaled"/>
 		/// </summary>
 		public bool IsSignaled(Dunjax.Command command)
 		{
